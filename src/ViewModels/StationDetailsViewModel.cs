@@ -1,0 +1,65 @@
+using System.Runtime.CompilerServices;
+using System.Windows.Input;
+using KransdarTransport.Models;
+
+namespace KransdarTransport.ViewModels;
+
+/// <summary>
+/// Shows one station's timetable; loads it on construction and again on each RefreshCommand.
+/// </summary>
+public class StationDetailsViewModel : BaseViewModel
+{
+    private bool _isRefresh;
+    private List<ScheduleGroupModel> _schedule;
+
+    public ICommand RefreshCommand { get; set; }
+
+    public bool IsRefresh
+    {
+        get => _isRefresh;
+
+        set => SetProperty(ref _isRefresh, value);
+    }
+
+    public Station Station { get; set; }
+
+    public List<ScheduleGroupModel> Schedule
+    {
+        get => _schedule;
+
+        set => SetProperty(ref _schedule, value);
+    }
+
+    public StationDetailsViewModel(Station station)
+    {
+        RefreshCommand = new Command(LoadData);
+        Station = station;
+        LoadData();
+    }
+
+    /// <summary>
+    /// Only recomputes the near departure time of already loaded groups; a null Schedule (before
+    /// the first load ends) is skipped.
+    /// </summary>
+    internal void RefreshTime()
+    {
+        if (Schedule != null)
+        {
+            foreach (var item in Schedule)
+            {
+                item.RefeshNearTime();
+            }
+        }
+    }
+
+    /// <summary>
+    /// async void so it can back a Command; exceptions from LoadSchedule are not caught here, and
+    /// IsRefresh stays true if it throws.
+    /// </summary>
+    private async void LoadData()
+    {
+        IsRefresh = true;
+        Schedule = await API.LoadSchedule(Station.Id);
+        IsRefresh = false;
+    }
+}

@@ -1,0 +1,19 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace KransdarTransport.Views
+{
+    public partial class TextPin : AbsoluteLayout
+    {
+        public string Number { get; set; }
+
+        public TextPin(string number)
+        {
+            InitializeComponent();
+            Number = number;
+
+            // Number keeps the raw string passed in; the label shows the same text.
+            txt.Text = number;
+        }
+    }
+}
