@@ -1,4 +1,5 @@
 using System;
+using Plugin.InAppBilling;
 
 namespace KransdarTransport.Common
 {
@@ -11,6 +12,20 @@ namespace KransdarTransport.Common
         public static bool PurchaseExist()
         {
             return Settings.SubscriptionDateEnd > DateTime.Now;
+        }
+
+        /// <summary>
+        /// Buys the one-month subscription; on a purchase the subscription runs a month from now.
+        /// </summary>
+        public static async Task<bool> BuySubsciption()
+        {
+            var purchase = await CrossInAppBilling.Current.PurchaseAsync(ConstantsService.OneMonthSubscription,
+                ItemType.Subscription, ConstantsService.PurchasePayload);
+            if (purchase == null)
+                return false;
+
+            Settings.SubscriptionDateEnd = DateTime.Now.AddMonths(1);
+            return true;
         }
     }
 }

@@ -1,11 +1,11 @@
-using Xamarin.Forms.GoogleMaps;
+using Maui.GoogleMaps;
 
 namespace KransdarTransport.Custom
 {
     /// <summary>
     /// Adds nothing to Map; it exists as its own type.
     /// </summary>
-    public class CustomMap : Map
+    public class CustomMap : Maui.GoogleMaps.Map
     {
         public CustomMap()
         {

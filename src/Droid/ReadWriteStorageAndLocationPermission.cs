@@ -7,6 +7,7 @@ namespace KransdarTransport.Droid;
 
 public class ReadWriteStorageAndLocationPermission : BasePlatformPermission, IReadWritePermission
 {
+#if ANDROID
 	/// <summary>
 	/// All four are runtime permissions, so a request asks for storage and location together.
 	/// </summary>
@@ -17,4 +18,5 @@ public class ReadWriteStorageAndLocationPermission : BasePlatformPermission, IRe
 		(global::Android.Manifest.Permission.AccessCoarseLocation, true),
 		(global::Android.Manifest.Permission.AccessFineLocation, true)
 	}.ToArray();
+#endif
 }

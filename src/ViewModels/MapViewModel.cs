@@ -606,7 +606,7 @@ namespace KransdarTransport.ViewModels
                     default:
                         return string.Empty;
                 }
-                return $"http://{ConstantValues.Host}/krasnodar/krasnodar/krasnodar_{type}_{number}.txt";
+                return $"http://{API.BaseDomain}/krasnodar/krasnodar/krasnodar_{type}_{number}.txt";
             }
             catch
             {
@@ -836,6 +836,7 @@ namespace KransdarTransport.ViewModels
 
         public Location LastLocation;
         public Action LoadStationComplete;
+        public Action OnTimeUpdateEnd;
         public Action ClearPath;
     }
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using KransdarTransport.Models;
-using Xamarin.Forms;
+using Microsoft.Maui.Controls;
 
 namespace KransdarTransport.ViewModels
 {

@@ -58,7 +58,7 @@ public class StationViewModel : BaseViewModel
     private async void OnStationTap(Station station)
     {
         if (station != null)
-            await _navigation.PushAsync(new StationDetailsPage(station, isShowOpenAll: false));
+            await _navigation.PushAsync(new StationDetailsPage(station, isModal: false));
     }
 
     internal async Task OnAppearing()

@@ -1,6 +1,5 @@
-using FFImageLoading.Forms;
-using Xamarin.Forms;
-using Xamarin.Essentials;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.ApplicationModel;
 namespace KransdarTransport.Views
 {
     public class AdMobView:View

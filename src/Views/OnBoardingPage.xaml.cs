@@ -2,13 +2,14 @@ using System;
 using System.Runtime.CompilerServices;
 using KransdarTransport.Helpers;
 using KransdarTransport.ViewModels;
-using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
-using Xamarin.Forms.Xaml;
-using Xamarin.Essentials;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.PlatformConfiguration;
+using Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific;
+using Microsoft.Maui.Controls.Xaml;
+using Microsoft.Maui.ApplicationModel;
 using static KransdarTransport.Common.PurchaseManager;
 using KransdarTransport.Common;
+using Application = Microsoft.Maui.Controls.Application;
 
 namespace KransdarTransport.Views
 {
@@ -36,7 +37,7 @@ namespace KransdarTransport.Views
             // set here rather than in the constructor.
             if (propertyName.Equals("SafeAreaInsets"))
             {
-                var safeArea = On<Xamarin.Forms.PlatformConfiguration.iOS>().SafeAreaInsets();
+                var safeArea = On<Microsoft.Maui.Controls.PlatformConfiguration.iOS>().SafeAreaInsets();
 
                 VM.InitHeights(safeArea.Top, safeArea.Bottom);
 

@@ -1,5 +1,3 @@
-using CommunityToolkit.Maui.ImageSources;
-using CommunityToolkit.Maui.Markup;
 using KransdarTransport.Models;
 using Microsoft.Maui.Controls.Xaml;
 using System.Runtime.CompilerServices;

@@ -6,7 +6,7 @@ using Microsoft.Maui.Devices;
 using KransdarTransport.Helpers;
 using KransdarTransport.Services;
 using CommunityToolkit.Maui.Core;
-using Constants = KransdarTransport.Helpers.Constants;
+using Constants = KransdarTransport.Constants;
 
 namespace KransdarTransport.Views
 {

@@ -1,5 +1,4 @@
 using CommunityToolkit.Mvvm.Messaging;
-using Torrador.Interfaces;
 using Torrador.Models;
 using KransdarTransport.Models;
 using KransdarTransport.ViewModels;

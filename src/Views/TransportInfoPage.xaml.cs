@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Markup;
 using KransdarTransport.ViewModels;
 using Microsoft.Maui.ApplicationModel.Communication;
 using System;

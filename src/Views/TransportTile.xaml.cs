@@ -7,7 +7,6 @@ using FFImageLoading.Maui;
 namespace KransdarTransport.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Views/TransportTile.xaml")]
     public partial class TransportTile : ContentView
     {
         public TransportTile()
