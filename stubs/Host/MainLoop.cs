@@ -41,10 +41,14 @@ namespace KransdarTransport.Host
         public IDispatcherTimer CreateTimer() => new LoopTimer(this);
 
         /// <summary>
-        /// Runs the function on the main thread and waits for its result, its awaits included.
+        /// Runs the function on the main thread and waits for its result, its awaits included; on the
+        /// main thread itself it runs at once.
         /// </summary>
         public T Invoke<T>(Func<Task<T>> function)
         {
+            if (!IsDispatchRequired)
+                return function().GetAwaiter().GetResult();
+
             var result = new TaskCompletionSource<T>();
             Dispatch(async () =>
             {

@@ -2,6 +2,7 @@
 // main loop and the device, points API.Client at the feed stand-in, builds MauiProgram, creates
 // the window and runs OnStart on the main thread.
 using KransdarTransport.Views;
+using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Dispatching;
 
 namespace KransdarTransport.Host
@@ -43,6 +44,7 @@ namespace KransdarTransport.Host
 
                 var device = new Device(preferencesFile);
                 device.Install();
+                DependencyService.Register<IFontNamedSizeService, FontSizes>();
 
                 var feed = new FeedHandler(dataDir ?? DefaultDataDir);
                 API.Client = new HttpClient(feed);

@@ -12,6 +12,7 @@ namespace Maui.GoogleMaps
         public static readonly BindableProperty RotationProperty = BindableProperty.Create(nameof(Rotation), typeof(float), typeof(Pin), 0f);
         public static readonly BindableProperty ZIndexProperty = BindableProperty.Create(nameof(ZIndex), typeof(int), typeof(Pin), 0);
         public static readonly BindableProperty FlatProperty = BindableProperty.Create(nameof(Flat), typeof(bool), typeof(Pin), false);
+        public static readonly BindableProperty TagProperty = BindableProperty.Create(nameof(Tag), typeof(object), typeof(Pin), null);
         public static readonly BindableProperty IsDraggableProperty = BindableProperty.Create(nameof(IsDraggable), typeof(bool), typeof(Pin), false);
 
         public Position Position { get => (Position)GetValue(PositionProperty); set => SetValue(PositionProperty, value); }
@@ -23,7 +24,6 @@ namespace Maui.GoogleMaps
         public int ZIndex { get => (int)GetValue(ZIndexProperty); set => SetValue(ZIndexProperty, value); }
         public bool Flat { get => (bool)GetValue(FlatProperty); set => SetValue(FlatProperty, value); }
         public bool IsDraggable { get => (bool)GetValue(IsDraggableProperty); set => SetValue(IsDraggableProperty, value); }
-
-        public object Tag { get; set; }
+        public object Tag { get => GetValue(TagProperty); set => SetValue(TagProperty, value); }
     }
 }
