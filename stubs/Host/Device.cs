@@ -143,7 +143,7 @@ namespace KransdarTransport.Host
 
         public Task RequestAsync(ShareTextRequest request)
         {
-            Record($"Share: {request.Title} {request.Text} {request.Uri}".TrimEnd());
+            Record("Share: " + string.Join(" ", new[] { request.Title, request.Text, request.Uri }.Where(p => !string.IsNullOrEmpty(p))));
             return Task.CompletedTask;
         }
 
