@@ -53,12 +53,36 @@ namespace KransdarTransport.Host
                 {
                     var mauiApp = MauiProgram.CreateMauiApp();
                     var app = (App)mauiApp.Services.GetRequiredService<IApplication>();
-                    var window = (Window)((IApplication)app).CreateWindow(new ActivationState(new MauiContext(mauiApp.Services)));
+                    var context = new MauiContext(mauiApp.Services);
+                    var window = (Window)((IApplication)app).CreateWindow(new ActivationState(context));
+                    window.Handler = new WindowHandler(context);
                     ((IWindow)window).Created();
                     ((IWindow)window).Activated();
                     return new Phone(device, feed, app, window);
                 });
             }
         }
+    }
+
+    /// <summary>
+    /// The window's handler: no platform window, only the MAUI context whose services (the
+    /// animation manager among them) the pages in the window find through it.
+    /// </summary>
+    class WindowHandler : IElementHandler
+    {
+        public WindowHandler(IMauiContext mauiContext)
+        {
+            MauiContext = mauiContext;
+        }
+
+        public object PlatformView => null;
+        public IElement VirtualView { get; private set; }
+        public IMauiContext MauiContext { get; private set; }
+
+        public void SetMauiContext(IMauiContext mauiContext) => MauiContext = mauiContext;
+        public void SetVirtualView(IElement view) => VirtualView = view;
+        public void UpdateValue(string property) { }
+        public void Invoke(string command, object args = null) { }
+        public void DisconnectHandler() => VirtualView = null;
     }
 }
