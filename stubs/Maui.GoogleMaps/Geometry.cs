@@ -11,8 +11,6 @@ namespace Maui.GoogleMaps
         public double Kilometers => Meters / 1000;
 
         public static Distance FromMeters(double meters) => new(meters);
-
-        public static Distance FromKilometers(double kilometers) => new(kilometers * 1000);
     }
 
     public class MapSpan
@@ -30,8 +28,6 @@ namespace Maui.GoogleMaps
         public double LatitudeDegrees { get; }
         public double LongitudeDegrees { get; }
 
-        public Distance Radius => Distance.FromKilometers(LatitudeDegrees / 2 * Math.PI / 180 * EarthRadiusKm);
-
         public static MapSpan FromCenterAndRadius(Position center, Distance radius)
         {
             var latitudeDegrees = 2 * radius.Kilometers / EarthRadiusKm * 180 / Math.PI;
@@ -40,20 +36,11 @@ namespace Maui.GoogleMaps
         }
     }
 
+    /// <summary>
+    /// The part of the map the camera shows.
+    /// </summary>
     public class MapRegion
     {
-        public MapRegion(Position nearLeft, Position nearRight, Position farLeft, Position farRight)
-        {
-            NearLeft = nearLeft;
-            NearRight = nearRight;
-            FarLeft = farLeft;
-            FarRight = farRight;
-        }
-
-        public Position NearLeft { get; }
-        public Position NearRight { get; }
-        public Position FarLeft { get; }
-        public Position FarRight { get; }
     }
 
     /// <summary>
