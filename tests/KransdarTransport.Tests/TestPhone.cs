@@ -19,8 +19,6 @@ namespace KransdarTransport.Tests
             return Phone.Start(preferencesFile ?? Path.Combine(dir, "preferences.json"), Path.Combine(dir, "data"));
         }
 
-        public static string DataDir(this Phone phone) => Path.GetDirectoryName(phone.Feed.DataFile("gps.txt"));
-
         public static T Ui<T>(Func<T> function) => Phone.Loop.Invoke(function);
 
         public static T Ui<T>(Func<Task<T>> function) => Phone.Loop.Invoke(function);
