@@ -69,7 +69,7 @@ namespace KransdarTransport.Host
         /// then "type,route,direction,seconds,number" with seconds from today's midnight, so a
         /// departure after midnight counts on from 86400.
         /// </summary>
-        public string Departures(string stopId, DateTime now)
+        string Departures(string stopId, DateTime now)
         {
             var timetable = Read("timetable.txt");
             if (timetable == null || stopId == null)

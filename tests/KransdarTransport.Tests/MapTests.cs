@@ -26,8 +26,6 @@ namespace KransdarTransport.Tests
 
         Pin VehiclePin(string id) => map.Pins.Single(p => p.Tag as string == "Text_" + id);
 
-        string[] VisibleRoutes() => Ui(() => map.Pins.Where(p => p.Tag != null && p.IsVisible).Select(p => p.Label).Distinct().OrderBy(l => l).ToArray());
-
         void Click(string button) => Ui(() => page.FindByName<Button>(button).SendClicked());
 
         [Fact]
@@ -62,7 +60,7 @@ namespace KransdarTransport.Tests
         {
             Click("busFilter");
 
-            WaitUntil(() => VisibleRoutes().SequenceEqual(new[] { "2", "4" }));
+            WaitUntil(() => map.VisibleRoutes().SequenceEqual(new[] { "2", "4" }));
             Assert.Equal(0.4, Ui(() => page.FindByName<Button>("busFilter").Opacity));
             Assert.Equal(1, Ui(() => page.FindByName<Button>("tramFilter").Opacity));
         }
@@ -73,14 +71,14 @@ namespace KransdarTransport.Tests
             Settings.FavoritesTransport = new List<FavoriteTransportModel> { new() { Number = "4", TypeOfTransport = TransportType.Tram } };
 
             Click("favoriteFilter");
-            WaitUntil(() => VisibleRoutes().SequenceEqual(new[] { "4" }));
+            WaitUntil(() => map.VisibleRoutes().SequenceEqual(new[] { "4" }));
             Assert.Equal(0.4, Ui(() => page.FindByName<Button>("busFilter").Opacity));
 
             Click("tramFilter");
-            WaitUntil(() => VisibleRoutes().SequenceEqual(new[] { "4" }) && page.vm.TramFiltered && !page.vm.FavoriteFiltered);
+            WaitUntil(() => map.VisibleRoutes().SequenceEqual(new[] { "4" }) && page.vm.TramFiltered && !page.vm.FavoriteFiltered);
 
             Click("allFilter");
-            WaitUntil(() => VisibleRoutes().Length == 4);
+            WaitUntil(() => map.VisibleRoutes().Length == 4);
         }
 
         [Fact]
@@ -92,15 +90,15 @@ namespace KransdarTransport.Tests
                 searchBar.Text = "2";
                 ((ISearchBarController)searchBar).OnSearchButtonPressed();
             });
-            WaitUntil(() => VisibleRoutes().SequenceEqual(new[] { "2" }));
+            WaitUntil(() => map.VisibleRoutes().SequenceEqual(new[] { "2" }));
             Assert.True(Ui(() => page.vm.TrolleyBusFiltered && !page.vm.BusFiltered));
 
             // The next update keeps the search.
             Ui(() => page.UpdateTransport());
-            Assert.Equal(new[] { "2" }, VisibleRoutes());
+            Assert.Equal(new[] { "2" }, map.VisibleRoutes());
 
             Ui(() => searchBar.Text = "");
-            WaitUntil(() => VisibleRoutes().Length == 4);
+            WaitUntil(() => map.VisibleRoutes().Length == 4);
         }
 
         [Fact]
@@ -125,7 +123,7 @@ namespace KransdarTransport.Tests
         public void NearestButton_CentresOnTheNearestVisibleVehicle()
         {
             Click("busFilter");
-            WaitUntil(() => VisibleRoutes().SequenceEqual(new[] { "2", "4" }));
+            WaitUntil(() => map.VisibleRoutes().SequenceEqual(new[] { "2", "4" }));
 
             Click("nearButton");
 
@@ -138,7 +136,7 @@ namespace KransdarTransport.Tests
         {
             phone.Device.Location = new Location(45.0231, 38.9951);
             Click("busFilter");
-            WaitUntil(() => VisibleRoutes().SequenceEqual(new[] { "2", "4" }));
+            WaitUntil(() => map.VisibleRoutes().SequenceEqual(new[] { "2", "4" }));
 
             Assert.Equal("3002", Ui(() => page.vm.NearVisiblePin()).TransportNumber);
             Host.Device.PermissionAnswer = PermissionStatus.Denied;
@@ -171,7 +169,7 @@ namespace KransdarTransport.Tests
         {
             Ui(() => page.OnChangeRoute(new Route("2", "icontroley.png", "Троллейбус", 2, TransportType.TrolleyBus)));
 
-            WaitUntil(() => map.Polylines.Count == 2 && VisibleRoutes().SequenceEqual(new[] { "2" }));
+            WaitUntil(() => map.Polylines.Count == 2 && map.VisibleRoutes().SequenceEqual(new[] { "2" }));
             Assert.Equal(5, Ui(() => map.Polylines[0].Positions.Count));
             Assert.Equal(Constants.TrollBusColor, Ui(() => map.Polylines[0].StrokeColor));
             Assert.Equal("2", Ui(() => page.FindByName<SearchBar>("searchBar").Text));

@@ -30,8 +30,6 @@ namespace KransdarTransport.Tests
 
         string[] Tiles() => Ui(() => page.vm.Groups.Select(t => t.Number).ToArray());
 
-        string[] VisibleRoutes() => Ui(() => map.Pins.Where(p => p.Tag != null && p.IsVisible).Select(p => p.Label).Distinct().OrderBy(l => l).ToArray());
-
         [Fact]
         public void Tiles_ShowTheFeedsRoutesWithStartAndEndStops()
         {
@@ -47,13 +45,13 @@ namespace KransdarTransport.Tests
         {
             var mapPage = phone.MapPage();
             Ui(() => mapPage.FindByName<Button>("favoriteFilter").SendClicked());
-            WaitUntil(() => VisibleRoutes().Length == 0);
+            WaitUntil(() => map.VisibleRoutes().Length == 0);
 
             Ui(() => Tile("4").OnFavoriteCommand.Execute(null));
 
             Assert.True(Tile("4").IsFavorite);
             Assert.Contains(Settings.FavoritesTransport, f => f.Number == "4" && f.TypeOfTransport == TransportType.Tram);
-            WaitUntil(() => VisibleRoutes().SequenceEqual(new[] { "4" }));
+            WaitUntil(() => map.VisibleRoutes().SequenceEqual(new[] { "4" }));
         }
 
         [Fact]
@@ -79,7 +77,7 @@ namespace KransdarTransport.Tests
             Ui(() => Tile("5").OnTap.Execute(null));
 
             WaitUntil(() => phone.MainPage.CurrentPage == phone.MainPage.Children[0]);
-            WaitUntil(() => VisibleRoutes().SequenceEqual(new[] { "5" }) && map.Polylines.Count == 2);
+            WaitUntil(() => map.VisibleRoutes().SequenceEqual(new[] { "5" }) && map.Polylines.Count == 2);
             Assert.Equal(Constants.BusColor, Ui(() => map.Polylines[0].StrokeColor));
             Assert.Equal("5", Ui(() => phone.MapPage().FindByName<SearchBar>("searchBar").Text));
         }

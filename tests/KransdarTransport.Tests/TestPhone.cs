@@ -41,6 +41,12 @@ namespace KransdarTransport.Tests
             }
         }
 
+        /// <summary>
+        /// The route numbers of the vehicle pins shown on the map.
+        /// </summary>
+        public static string[] VisibleRoutes(this Maui.GoogleMaps.Map map) =>
+            Ui(() => map.Pins.Where(p => p.Tag != null && p.IsVisible).Select(p => p.Label).Distinct().OrderBy(l => l).ToArray());
+
         public static MapPage MapPage(this Phone phone) => (MapPage)((NavigationPage)phone.MainPage.Children[0]).RootPage;
 
         public static TransportListPage RoutesPage(this Phone phone) => (TransportListPage)phone.MainPage.Children[1];
