@@ -234,10 +234,10 @@ namespace KransdarTransport
                     return SplitRoutesList;
                 
                 var data = await Client.GetStringAsync($"https://proezd.kttu.ru/krasnodar/krasnodar/routes.txt");
-                var routesList = data.Split('\n').ToList();
+                var routesList = data.Split('\n', StringSplitOptions.RemoveEmptyEntries).ToList();
                 
-                // Leading lines are dropped until one starts with a digit, which is the first
-                // route record.
+                // Empty lines are dropped, then leading lines until one starts with a digit, which
+                // is the first route record.
                 while (routesList.Count > 0 && !char.IsNumber(routesList.FirstOrDefault()[0]))
                 {
                     routesList.RemoveAt(0);
@@ -295,6 +295,7 @@ namespace KransdarTransport
             catch (Exception e)
             {
                 Constants.AnalyticsService.ReportError(e);
+                SplitRoutesList.Clear();
                 return null;
             }
         }
@@ -448,9 +449,9 @@ namespace KransdarTransport
                     return listPath;
                 }
             }
-            catch
+            catch (Exception e)
             {
-                // ignored
+                Constants.AnalyticsService.ReportError(e);
             }
             
             return null;

@@ -1,6 +1,7 @@
 using KransdarTransport.Models;
 using KransdarTransport.Services;
 using Xunit;
+using static KransdarTransport.Tests.TestPhone;
 
 namespace KransdarTransport.Tests
 {
@@ -43,6 +44,11 @@ namespace KransdarTransport.Tests
         [Fact]
         public async Task LoadRoutes_ReadsDirectionsAndEndStops()
         {
+            // The file as served ends with a newline.
+            WaitUntil(() => phone.MapPage().vm.Stations?.Count > 0);
+            API.SplitRoutesList.Clear();
+            File.AppendAllText(phone.Feed.DataFile("routes.txt"), "\n");
+
             var routes = await API.LoadRoutes();
 
             var five = routes.Single(r => r.Number == "5");
