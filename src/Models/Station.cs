@@ -58,7 +58,7 @@ public class Station : NotifyChanged
 	{
 		get 
 		{
-			// The text is built once and cached, so later changes to Distance do not change it.
+			// The text is built once and cached until Distance changes.
 			if(string.IsNullOrEmpty(_distanceText))
 				_distanceText = $"{Distance} км.";
 
@@ -75,6 +75,7 @@ public class Station : NotifyChanged
 		set
 		{
 			SetProperty(ref _disatance, value);
+			_distanceText = null;
 			OnPropertyChanged(nameof(DistanceText));
 			OnPropertyChanged(nameof(IsVisibleDistance));
 		}

@@ -26,6 +26,11 @@ namespace KransdarTransport.Tests
             var platform = new Station("13;4503550;3897530;12,14", new Station("12;1;1;;Вокзал", null));
             Assert.Equal(("Вокзал", 2), (platform.Name, platform.NearStops.Count));
             Assert.Equal(0, platform.DistanceForMe(null));
+
+            // The text read before the distance is known follows the distance once it is.
+            Assert.Equal("0 км.", platform.DistanceText);
+            Assert.True(platform.DistanceForMe(new Location(45.0455, 38.9753)) > 1);
+            Assert.Equal($"{platform.Distance} км.", platform.DistanceText);
         }
 
         [Fact]
