@@ -53,13 +53,19 @@ public class StationDetailsViewModel : BaseViewModel
     }
 
     /// <summary>
-    /// async void so it can back a Command; exceptions from LoadSchedule are not caught here, and
-    /// IsRefresh stays true if it throws.
+    /// async void so it can back a Command; a failed load is reported and keeps the last schedule.
     /// </summary>
     private async void LoadData()
     {
         IsRefresh = true;
-        Schedule = await API.LoadSchedule(Station.Id);
+        try
+        {
+            Schedule = await API.LoadSchedule(Station.Id);
+        }
+        catch (Exception ex)
+        {
+            Constants.AnalyticsService.ReportError(ex);
+        }
         IsRefresh = false;
     }
 }

@@ -106,9 +106,22 @@ public class StationViewModel : BaseViewModel
     public async Task Init()
     {
         IsRefresh = true;
-        _fullStations = await API.LoadStation();
-        await Sort();
-        IsRefresh = false;
+        try
+        {
+            _fullStations = await API.LoadStation();
+            await Sort();
+        }
+        catch (Exception ex)
+        {
+            // Reported and passed on, so a failed first load is still retried on the next
+            // appearance.
+            Constants.AnalyticsService.ReportError(ex);
+            throw;
+        }
+        finally
+        {
+            IsRefresh = false;
+        }
     }
 
     private async Task Sort()
@@ -141,8 +154,7 @@ public class StationViewModel : BaseViewModel
             }
             catch (FeatureNotEnabledException fneEx)
             {
-                // The alert is shown at most once per view model, and the full list is shown only
-                // with it; later occurrences only report the error.
+                // The alert is shown at most once per view model; the full list is shown every time.
                 if (!_isShowOneWarning)
                 {
                     MainThread.BeginInvokeOnMainThread(async () =>
@@ -153,9 +165,9 @@ public class StationViewModel : BaseViewModel
                         await Application.Current.MainPage.DisplayAlert("Геолокация выключена",
                             "Чтобы отобразить дистанцию до остановок включите геолокацию на устройстве", "Ок");
                     });
-                    // Handle not enabled on device exception
-                    ShowAllStations();
                 }
+                // Handle not enabled on device exception
+                ShowAllStations();
                 Constants.AnalyticsService.ReportError(fneEx);
             }
             catch (PermissionException pEx)

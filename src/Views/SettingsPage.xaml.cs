@@ -36,7 +36,15 @@ namespace KransdarTransport.Views
                 Body = "",
                 To = new List<string>() { "feedback@transport.example" }
             };
-            await Email.ComposeAsync(message);
+            try
+            {
+                await Email.ComposeAsync(message);
+            }
+            catch (FeatureNotSupportedException ex)
+            {
+                // No mail client on the device.
+                Constants.AnalyticsService.ReportError(ex);
+            }
         }
 
         public async void OnShowAppRadio(object sender, EventArgs e)

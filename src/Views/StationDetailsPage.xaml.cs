@@ -44,6 +44,7 @@ public partial class StationDetailsPage : ContentPage
 
         // Device.StartTimer calls OnTick every second on the UI thread until it returns false. A
         // new timer starts on each appearance.
+        isPageClose = false;
         Device.StartTimer(TimeSpan.FromSeconds(1), OnTick);
 
     } 
@@ -70,8 +71,7 @@ public partial class StationDetailsPage : ContentPage
     protected override void OnDisappearing()
     {
         base.OnDisappearing();
-        // The running timer sees this flag on its next tick and stops. The flag is never reset, so
-        // after the page reappears its timers stop after one tick.
+        // The running timer sees this flag on its next tick and stops; OnAppearing clears it.
         isPageClose = true;
     }
 }

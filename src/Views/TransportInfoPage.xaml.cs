@@ -46,6 +46,14 @@ public partial class TransportInfoPage
         };
         // Opens the device mail composer prefilled; the rider edits the Yes/No lines before
         // sending.
-        await Email.ComposeAsync(message);
+        try
+        {
+            await Email.ComposeAsync(message);
+        }
+        catch (FeatureNotSupportedException ex)
+        {
+            // No mail client on the device.
+            Constants.AnalyticsService.ReportError(ex);
+        }
     }
 }

@@ -159,10 +159,15 @@ namespace KransdarTransport.Host
             return Task.CompletedTask;
         }
 
-        public bool IsComposeSupported => true;
+        /// <summary>
+        /// Whether the device has a mail client; without one composing fails as on the platform.
+        /// </summary>
+        public bool IsComposeSupported { get; set; } = true;
 
         public Task ComposeAsync(EmailMessage message)
         {
+            if (!IsComposeSupported)
+                throw new FeatureNotSupportedException();
             Record($"Email to {string.Join(", ", message.To)}: {message.Subject}\n{message.Body}");
             return Task.CompletedTask;
         }
@@ -173,11 +178,15 @@ namespace KransdarTransport.Host
 
         public Task<Location> GetLastKnownLocationAsync() => Task.FromResult(Location);
 
-        public Task<Location> GetLocationAsync(GeolocationRequest request, CancellationToken cancelToken) => Task.FromResult(Location);
+        public Task<Location> GetLocationAsync(GeolocationRequest request, CancellationToken cancelToken) =>
+            IsEnabled ? Task.FromResult(Location) : throw new FeatureNotEnabledException();
 
         public bool IsListeningForeground => false;
 
-        public bool IsEnabled => true;
+        /// <summary>
+        /// Whether location services are on; when off, asking for the location fails as on the platform.
+        /// </summary>
+        public bool IsEnabled { get; set; } = true;
 
         public Task<bool> StartListeningForegroundAsync(GeolocationListeningRequest request) => Task.FromResult(false);
 

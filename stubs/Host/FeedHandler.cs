@@ -29,10 +29,17 @@ namespace KransdarTransport.Host
         /// </summary>
         public List<string> Requests { get; } = new();
 
+        /// <summary>
+        /// When set, every request fails as with no network.
+        /// </summary>
+        public bool Offline { get; set; }
+
         protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
             lock (Requests)
                 Requests.Add(request.RequestUri.ToString());
+            if (Offline)
+                throw new HttpRequestException("No network");
 
             var path = Uri.UnescapeDataString(request.RequestUri.AbsolutePath);
             var query = HttpUtility.ParseQueryString(request.RequestUri.Query);

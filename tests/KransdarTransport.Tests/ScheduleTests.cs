@@ -80,6 +80,20 @@ namespace KransdarTransport.Tests
         }
 
         [Fact]
+        public void Stops_WithLocationOff_ClearingTheFilterListsThemAllAgain()
+        {
+            phone.Device.IsEnabled = false;
+            Open();
+            var all = Names();
+            var searchBar = Ui(() => page.FindByName<CustomSearchBar>("searchBar"));
+
+            Ui(() => searchBar.Text = "ули");
+            Assert.Equal(3, Names().Length);
+            Ui(() => searchBar.Text = "");
+            WaitUntil(() => Names().SequenceEqual(all));
+        }
+
+        [Fact]
         public void Filter_StartsAtTwoLetters_AndClearingRestoresTheList()
         {
             Open();
@@ -119,6 +133,33 @@ namespace KransdarTransport.Tests
             Ui(() => ((IMenuItemController)details.ToolbarItems[0]).Activate());
             WaitUntil(() => phone.MainPage.CurrentPage == phone.MainPage.Children[0]);
             Assert.Equal(station.Position, Ui(() => phone.MapPage().FindByName<CustomMap>("map").VisibleRegion.Center));
+
+            // Back on the schedule tab the nearest time ticks on.
+            Ui(() => phone.MainPage.CurrentPage = navigation);
+            Thread.Sleep(1500);
+            near = Ui(() => vm.Schedule[0].NearTime);
+            WaitUntil(() => vm.Schedule[0].NearTime < near, 3);
+        }
+
+        [Fact]
+        public void Refresh_WithoutNetwork_StopsTheSpinner()
+        {
+            Open();
+            Tap(Item(Ui(() => page.vm.Stations.Single(s => s.Id == "1001"))));
+            var navigation = (NavigationPage)phone.MainPage.Children[2];
+            WaitUntil(() => navigation.CurrentPage is StationDetailsPage);
+            var vm = Ui(() => (StationDetailsViewModel)navigation.CurrentPage.BindingContext);
+            WaitUntil(() => vm.Schedule != null);
+            phone.Feed.Offline = true;
+
+            Ui(() => vm.RefreshCommand.Execute(null));
+            WaitUntil(() => !vm.IsRefresh);
+
+            Common.Settings.StationCache = null;
+            var asked = phone.Feed.Requests.Count(r => r.EndsWith("stops.txt"));
+            Ui(() => page.vm.RefreshCommand.Execute(null));
+            WaitUntil(() => phone.Feed.Requests.Count(r => r.EndsWith("stops.txt")) > asked && !page.vm.IsRefresh);
+            Assert.DoesNotContain(Host.Phone.Loop.Errors, e => e is HttpRequestException);
         }
     }
 }

@@ -42,6 +42,12 @@ namespace KransdarTransport.Tests
             Ui(() => ((IMenuItemController)info.ToolbarItems.Single()).Activate());
 
             WaitUntil(() => Opened()?.StartsWith("Email to feedback@transport.example: Транспорт Краснодар - Маршрут 2 Троллейбус 2001") == true);
+
+            // A phone without a mail client keeps running.
+            phone.Device.IsComposeSupported = false;
+            Ui(() => ((IMenuItemController)info.ToolbarItems.Single()).Activate());
+            Host.Phone.Loop.Settle();
+            Assert.DoesNotContain(Host.Phone.Loop.Errors, e => e is FeatureNotSupportedException);
         }
     }
 }
