@@ -43,16 +43,20 @@ public partial class MainPage : TabbedPage
     private void OnChangeRoute(Route obj)
     {
         // The map tab must stay first in the XAML, with MapPage as its root page; otherwise
-        // requests are logged and dropped.
+        // requests are dropped (and logged on Android).
         if (Children[0] is not NavigationPage navigationPage)
         {
+#if ANDROID
             Android.Util.Log.Error("#map#", "NavigationPage is null");
+#endif
             return;
         }
         
         if(navigationPage.CurrentPage is not MapPage page)
         {
+#if ANDROID
             Android.Util.Log.Error("#map#", "MapPage is null");
+#endif
             return;
         }
         
@@ -71,13 +75,17 @@ public partial class MainPage : TabbedPage
     {
         if (Children[0] is not NavigationPage navigationPage)
         {
+#if ANDROID
             Android.Util.Log.Error("#map#", "NavigationPage is null");
+#endif
             return;
         }
 
         if (navigationPage.CurrentPage is not MapPage page)
         {
+#if ANDROID
             Android.Util.Log.Error("#map#", "MapPage is null");
+#endif
             return;
         }        
 
