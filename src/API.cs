@@ -206,7 +206,7 @@ namespace KransdarTransport
             // route number, both descending.
             var scheduleGroupedList = scheduleList
                 .GroupBy(x => (x.RouteNumber, x.TypeOfTransport))
-                .Select(g => new ScheduleGroupModel(g.Key.TypeOfTransport, g.Key.RouteNumber, g.Select(p => p).ToList()))
+                .Select(g => new ScheduleGroupModel(g.Key.TypeOfTransport, g.Key.RouteNumber, g.ToList()))
                 .OrderByDescending(c => c.TransportType)
                 .ThenByDescending(c => c.RouteNumber)
                 .ToList();
@@ -415,7 +415,6 @@ namespace KransdarTransport
         {
             // The URL is lowercased before it is requested.
             var responseStream = await (await Client.GetAsync(url.ToLower())).Content.ReadAsStreamAsync();
-            var allLines = new List<string>();
             try
             {
                 using (var reader = new StreamReader(responseStream))
@@ -442,8 +441,6 @@ namespace KransdarTransport
                         {
                             path.PathList.Add(line);
                         }
-                        
-                        allLines.Add(line);
                     }
 
                     return listPath;

@@ -15,7 +15,6 @@ public static class DeviceHelper
 		ActivityManager? activityManager =
 			Platform.AppContext.GetSystemService(Context.ActivityService) as ActivityManager;
 
-		var memInfo = new ActivityManager.MemoryInfo();
 		var coresCount = Runtime.GetRuntime()!.AvailableProcessors();
 
 		return !activityManager!.IsLowRamDevice && coresCount >= 4 && activityManager.MemoryClass >= 128;

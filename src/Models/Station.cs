@@ -103,9 +103,8 @@ public class Station : NotifyChanged
 			this.Lat = lat / 100000f;
 			this.Lon = lon / 100000f;
 		}
-		catch (Exception err)
+		catch (Exception)
 		{
-			var error = err.Message;
 		}
 
 		if (split.Length >= 4)

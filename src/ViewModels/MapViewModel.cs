@@ -131,7 +131,6 @@ namespace KransdarTransport.ViewModels
 
         public void CameraChange(MapRegion region)
         {
-            var files = AllTransport;
         }
 
         public bool FavoriteFiltered

@@ -80,12 +80,10 @@ public class TransportListViewModel : BaseViewModel
                 var routeGroup = API.TransportRoutes
                     .GroupBy(x => x.GroupName)
                     .Select(g => new RouteGroup(g.Key,
-                        g.Select(p => p)
-                            .DistinctBy(m => (m.Icon, m.NumberString))
+                        g.DistinctBy(m => (m.Icon, m.NumberString))
                             .ToList()))
                     .ToList();
                 var records = new List<TransportTileViewModel>();
-                var favorites = Common.Settings.FavoritesTransport;
                 foreach (var group in routeGroup)
                 {
                     foreach (var item in group)

@@ -1,6 +1,5 @@
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
-using Microsoft.Maui.Controls;
 using KransdarTransport.Models;
 
 namespace KransdarTransport.Views;

@@ -20,7 +20,7 @@ namespace KransdarTransport.Views
             // The shadow is removed only on iOS, and only once a TransportTileViewModel is bound.
             // It is set to null and never put back, so a view that is reused keeps no shadow.
             if (DeviceInfo.Platform == DevicePlatform.iOS &&
-                BindingContext is TransportTileViewModel viewModel)
+                BindingContext is TransportTileViewModel)
             {
                 borderView.Shadow = null;
             }
