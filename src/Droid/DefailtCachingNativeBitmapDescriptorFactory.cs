@@ -88,14 +88,14 @@ public sealed class DefailtCachingNativeBitmapDescriptorFactory : IBitmapDescrip
 	private static float _scaledDensity = 0f;
 	private Bitmap LabelBitmap = null!;
 
-	private (int label, int round) GetBitmapIconRoundSize()
+	private (int width, int height) GetBitmapIconRoundSize()
 	{
 		BitmapFactory.DecodeResource(Platform.AppContext?.Resources, Resource.Drawable.iconround, OnlySizeOptions);
 
 		return (OnlySizeOptions.OutWidth, OnlySizeOptions.OutHeight);
 	}
 
-	private (int label, int round) GetBitmapPinSize()
+	private (int width, int height) GetBitmapPinSize()
 	{
 		BitmapFactory.DecodeResource(Platform.AppContext?.Resources, Resource.Drawable.stop, OnlySizeOptions);
 
